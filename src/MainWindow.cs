@@ -128,6 +128,11 @@ namespace DOCXMigrator
 					{
 						string strOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName + @".html";
 
+						if(System.IO.File.Exists(strOutputFileName))
+						{
+							strOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName + @"_" + num.ToString() + @".html";
+						}
+
 						document = new Aspose.Words.Document(strTreePath);
 						document.Save(strOutputFileName);
 					}
@@ -189,6 +194,11 @@ namespace DOCXMigrator
 					else
 					{
 						string strOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName + @".docx";
+
+						if(System.IO.File.Exists(strOutputFileName))
+						{
+							strOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName + @"_" + num.ToString() + @".docx";
+						}
 
 						document = new Aspose.Words.Document(strTreePath);
 
