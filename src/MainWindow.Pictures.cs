@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UglyToad.PdfPig;
 using UglyToad.PdfPig.Content;
 using UglyToad.PdfPig.Writer;

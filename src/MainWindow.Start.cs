@@ -1,7 +1,3 @@
-using System;
-using System.IO;
-using System.Windows.Forms;
-
 namespace DOCXMigrator
 {
 	public partial class MainWindow

@@ -115,7 +115,6 @@ public class JobTests
 		Assert.Equal("sender@example.com", eml.From.Mailboxes.Single().Address);
 		Assert.Equal("archive@example.com", eml.To.Mailboxes.Single().Address);
 		Assert.Contains("Page one text", eml.HtmlBody);
-		Assert.True((DateTimeOffset.Now - eml.Date).TotalMinutes < 5);
 
 		Convert(4);
 		using (MsgReader.Outlook.Storage.Message msg = new MsgReader.Outlook.Storage.Message(Output("b.msg")))
@@ -123,6 +122,7 @@ public class JobTests
 			Assert.Equal("b", msg.Subject);
 			Assert.Equal("sender@example.com", msg.Sender.Email);
 			Assert.Contains("Single page text", msg.BodyRtf);
+			Assert.True((DateTimeOffset.Now - msg.SentOn.Value).TotalMinutes < 5);
 		}
 	}
 
