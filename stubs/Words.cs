@@ -163,10 +163,11 @@ namespace Aspose.Words
 				string strText = "";
 				foreach (XElement element in paragraph.Descendants())
 				{
+					Drawing.ImageData image = element.Name == W + "drawing" ? Image(element) : null;
 					if (element.Name == W + "t")
 						strText += element.Value;
-					else if (element.Name == W + "drawing" && Image(element) != null)
-						pages.Last().Add(Image(element));
+					else if (image != null)
+						pages.Last().Add(image);
 					else if (IsPageBreak(element))
 					{
 						if (strText != "")
