@@ -16,7 +16,7 @@ namespace DOCXMigrator
 		/// Converts one source file into the output chosen by iSavingType (0 to 16) and writes it
 		/// under folderPath + "picturesExtracted\". folderPath must already end with a backslash,
 		/// since it is joined without one. num makes temp and fallback names unique per file. Any
-		/// exception ends work on this file with no report. Output from steps before the failure
+		/// exception ends work on this file and is logged. Output from steps before the failure
 		/// may stay on disk.
 		/// </summary>
 		public void ReadFolderStructure(int num, int iSavingType, Aspose.Email.Storage.Pst.FolderInfo folderInfo_Write, string folderPath, string strTreePath, string strCurrentFolder)
@@ -141,8 +141,7 @@ namespace DOCXMigrator
 				{
 					if(mFlagExtractPictures) 
 					{
-						// Same PDF round trip as the HTML path, but PDF Focus writes RTF content
-						// into a file named .docx.
+						// Same PDF round trip as the HTML path, with PDF Focus writing the .docx.
 						string strPDFOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName + @".pdf";
 						{
 							// save the pdf file
@@ -174,9 +173,9 @@ namespace DOCXMigrator
 
 							if (m_clsPDFFocus.PageCount > 0)
 							{
-								// The Rtf format is set on every call, because WordOptions belongs
+								// The Docx format is set on every call, because WordOptions belongs
 								// to the shared PDF Focus instance.
-								m_clsPDFFocus.WordOptions.Format = SautinSoft.PdfFocus.CWordOptions.eWordDocument.Rtf;
+								m_clsPDFFocus.WordOptions.Format = SautinSoft.PdfFocus.CWordOptions.eWordDocument.Docx;
 								int res = m_clsPDFFocus.ToWord(strOutputFileName);
 							}
 
@@ -207,25 +206,28 @@ namespace DOCXMigrator
 				}
 				else if ( iSavingType == 3)
 				{
-					// This file holds RTF content despite its .docx name. It serves only as the
-					// message body source and is deleted at the end. A failed load or save is
-					// swallowed, and the File.Exists check below then skips the file.
-					string strOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName + @".docx";
+					// This RTF file serves only as the message body source and is deleted at the
+					// end. A failed load or save deletes it and ends work on this file.
+					string strOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName + @".rtf";
 
 					try
 					{
 						document = new Aspose.Words.Document(strTreePath);
 						Aspose.Words.Saving.SaveOutputParameters outData = document.Save(strOutputFileName, Aspose.Words.SaveFormat.Rtf);
 					}
-					catch{}
+					catch
+					{
+						System.IO.File.Delete(strOutputFileName);
+						throw;
+					}
 
 					if(System.IO.File.Exists(strOutputFileName))
 					{
 						// The RTF is read as UTF-8 text and assigned as the message body.
 						// Message.msg is a template resolved against the current working
 						// directory.
-						tr = new System.IO.StreamReader(strOutputFileName, System.Text.Encoding.UTF8);
 						msg = Aspose.Email.Mapi.MapiMessage.Load(@"Message.msg");
+						tr = new System.IO.StreamReader(strOutputFileName, System.Text.Encoding.UTF8);
 						msg.BodyRtf = tr.ReadToEnd();
 						msg.Subject	= strFileName;
 						// The submit flag is set on the MAPI message before it is saved to
@@ -260,19 +262,23 @@ namespace DOCXMigrator
 				}
 				else if ( iSavingType == 4)
 				{
-					string strOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName + @".docx";
+					string strOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName + @".rtf";
 
 					try
 					{
 						document = new Aspose.Words.Document(strTreePath);
 						document.Save(strOutputFileName, Aspose.Words.SaveFormat.Rtf);
 					}
-					catch{}
+					catch
+					{
+						System.IO.File.Delete(strOutputFileName);
+						throw;
+					}
 
 					if(System.IO.File.Exists(strOutputFileName))
 					{
-						tr = new System.IO.StreamReader(strOutputFileName, System.Text.Encoding.UTF8);
 						msg = Aspose.Email.Mapi.MapiMessage.Load(@"Message.msg");
+						tr = new System.IO.StreamReader(strOutputFileName, System.Text.Encoding.UTF8);
 						msg.BodyRtf = tr.ReadToEnd();
 						msg.Subject	= strFileName;
 						msg.SetMessageFlags(MapiMessageFlags.MSGFLAG_SUBMIT);
@@ -304,21 +310,25 @@ namespace DOCXMigrator
 				}
 				else if ( iSavingType == 5)
 				{
-					string strOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName + @".docx";
+					string strOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName + @".rtf";
 
 					try
 					{
 						document = new Aspose.Words.Document(strTreePath);
 						Aspose.Words.Saving.SaveOutputParameters outData = document.Save(strOutputFileName, Aspose.Words.SaveFormat.Rtf);
 					}
-					catch{}
+					catch
+					{
+						System.IO.File.Delete(strOutputFileName);
+						throw;
+					}
 
 					if(System.IO.File.Exists(strOutputFileName))
 					{
-						tr	= new System.IO.StreamReader(strOutputFileName, System.Text.Encoding.UTF8);
 						// Unlike types 3 and 4, the template is loaded from the application path,
 						// not the working directory.
 						msg	= Aspose.Email.Mapi.MapiMessage.Load(m_strApplicationPath + @"picturesExtracted" + @"\" + @"Message.msg");
+						tr	= new System.IO.StreamReader(strOutputFileName, System.Text.Encoding.UTF8);
 						msg.BodyRtf = tr.ReadToEnd();
 						msg.Subject	= strFileName;
 						msg.SetMessageFlags(MapiMessageFlags.MSGFLAG_SUBMIT);
@@ -538,6 +548,7 @@ namespace DOCXMigrator
 			}
 			catch(System.Exception ex)
 			{
+				Debug(@"Failed to convert " + strTreePath + " : " + ex.Message);
 			}
 		}
 	}

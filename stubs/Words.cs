@@ -128,7 +128,7 @@ namespace Aspose.Words
 			return new Saving.SaveOutputParameters();
 		}
 
-		internal static string EscapeRtf(string strText)
+		static string EscapeRtf(string strText)
 		{
 			StringBuilder sb = new StringBuilder();
 			foreach (char c in strText)

@@ -109,7 +109,9 @@ public class JobTests
 	[Fact]
 	public void MailFilesComeFromTheTemplateAndTheSender()
 	{
+		Convert(16);
 		Convert(3);
+		Assert.True(File.Exists(Output("a.docx")));
 		MimeKit.MimeMessage eml = MimeKit.MimeMessage.Load(Output("a.eml"));
 		Assert.Equal("a", eml.Subject);
 		Assert.Equal("sender@example.com", eml.From.Mailboxes.Single().Address);
@@ -129,9 +131,10 @@ public class JobTests
 	[Fact]
 	public void SenderThatIsNoAddressWritesNoMail()
 	{
-		Convert(3, false, "no address");
+		MainWindow window = Convert(3, false, "no address");
 
 		Assert.False(File.Exists(Output("a.eml")));
+		Assert.Contains("Failed to convert", window.m_log.Text);
 	}
 
 	[Fact]
@@ -158,8 +161,7 @@ public class JobTests
 
 		File.Delete(strPicture);
 		Convert(2, true);
-		Assert.StartsWith(@"{\rtf", File.ReadAllText(Output("a.docx")));
-		Assert.Contains("Page two text", File.ReadAllText(Output("a.docx")));
+		Assert.Contains("Page two text", Text("a.docx"));
 		Assert.True(File.Exists(strPicture));
 
 		File.Delete(strPicture);
