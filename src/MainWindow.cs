@@ -346,9 +346,9 @@ namespace DOCXMigrator
 							// The mail is converted back to MAPI so it can be added to the given
 							// mailbox-store folder. folderInfo_Write must be non-null for this
 							// type.
-							MapiMessage msg1nk	= Aspose.Email.Mapi.MapiMessage.FromMailMessage(mail);
+							MapiMessage msgMapi	= Aspose.Email.Mapi.MapiMessage.FromMailMessage(mail);
 
-							string strSendFileName = folderInfo_Write.AddMessage(msg1nk);
+							string strSendFileName = folderInfo_Write.AddMessage(msgMapi);
 						}
 
 						try
