@@ -35,10 +35,10 @@ namespace DOCXMigrator
 				int pos = strTreePath.LastIndexOf('\\');
 				if ( pos != -1) 
 				{				
-					strFileName = strTreePath.ToString().Substring(pos+1);
-					pos = strFileName.ToString().LastIndexOf('.');
+					strFileName = strTreePath.Substring(pos+1);
+					pos = strFileName.LastIndexOf('.');
 					if ( pos != -1) 
-						strFileName = strFileName.ToString().Substring(0, pos);
+						strFileName = strFileName.Substring(0, pos);
 				}
 
 				// Runs before any conversion, for every saving type.
