@@ -49,7 +49,7 @@ namespace DOCXMigrator
 					string strOutputFileName = folderPath + @"picturesExtracted" + @"\"  + strFileName + @".pdf";
 
 					document = new Aspose.Words.Document(strTreePath);
-					Aspose.Words.Saving.SaveOutputParameters outData = document.Save(strOutputFileName);
+					document.Save(strOutputFileName);
 
 					// Picture extraction rewrites the saved PDF into temp<num>.pdf in the pictures
 					// storage path. The original is replaced only if that temp file appears.
@@ -79,7 +79,7 @@ namespace DOCXMigrator
 						{
 							// save the pdf file
 							document = new Aspose.Words.Document(strTreePath);
-							Aspose.Words.Saving.SaveOutputParameters outData = document.Save(strPDFOutputFileName);
+							document.Save(strPDFOutputFileName);
 
 							if(System.IO.File.Exists(strPDFOutputFileName) && mFlagExtractPictures)
 							{
@@ -110,7 +110,7 @@ namespace DOCXMigrator
 							// either way.
 							if (m_clsPDFFocus.PageCount > 0)
 							{
-								int res = m_clsPDFFocus.ToHtml(strOutputFileName);
+								m_clsPDFFocus.ToHtml(strOutputFileName);
 							}
 
 							m_clsPDFFocus.ClosePdf();
@@ -146,7 +146,7 @@ namespace DOCXMigrator
 						{
 							// save the pdf file
 							document = new Aspose.Words.Document(strTreePath);
-							Aspose.Words.Saving.SaveOutputParameters outData = document.Save(strPDFOutputFileName);
+							document.Save(strPDFOutputFileName);
 
 							if(System.IO.File.Exists(strPDFOutputFileName) && mFlagExtractPictures)
 							{
@@ -176,7 +176,7 @@ namespace DOCXMigrator
 								// The Docx format is set on every call, because WordOptions belongs
 								// to the shared PDF Focus instance.
 								m_clsPDFFocus.WordOptions.Format = SautinSoft.PdfFocus.CWordOptions.eWordDocument.Docx;
-								int res = m_clsPDFFocus.ToWord(strOutputFileName);
+								m_clsPDFFocus.ToWord(strOutputFileName);
 							}
 
 							m_clsPDFFocus.ClosePdf();
@@ -201,7 +201,7 @@ namespace DOCXMigrator
 
 						document = new Aspose.Words.Document(strTreePath);
 
-						Aspose.Words.Saving.SaveOutputParameters outData = document.Save(strOutputFileName);
+						document.Save(strOutputFileName);
 					}
 				}
 				else if ( iSavingType == 3)
@@ -213,7 +213,7 @@ namespace DOCXMigrator
 					try
 					{
 						document = new Aspose.Words.Document(strTreePath);
-						Aspose.Words.Saving.SaveOutputParameters outData = document.Save(strOutputFileName, Aspose.Words.SaveFormat.Rtf);
+						document.Save(strOutputFileName, Aspose.Words.SaveFormat.Rtf);
 					}
 					catch
 					{
@@ -315,7 +315,7 @@ namespace DOCXMigrator
 					try
 					{
 						document = new Aspose.Words.Document(strTreePath);
-						Aspose.Words.Saving.SaveOutputParameters outData = document.Save(strOutputFileName, Aspose.Words.SaveFormat.Rtf);
+						document.Save(strOutputFileName, Aspose.Words.SaveFormat.Rtf);
 					}
 					catch
 					{
@@ -348,7 +348,7 @@ namespace DOCXMigrator
 							// type.
 							MapiMessage msgMapi	= Aspose.Email.Mapi.MapiMessage.FromMailMessage(mail);
 
-							string strSendFileName = folderInfo_Write.AddMessage(msgMapi);
+							folderInfo_Write.AddMessage(msgMapi);
 						}
 
 						try
@@ -370,7 +370,7 @@ namespace DOCXMigrator
 					if(mFlagExtractPictures)
 						processPictures(document, @"pictures");
 
-					Aspose.Words.Saving.SaveOutputParameters outData = document.Save(strOutputFileName, Aspose.Words.SaveFormat.Xps);
+					document.Save(strOutputFileName, Aspose.Words.SaveFormat.Xps);
 				}
 				else if ( iSavingType == 7)
 				{
@@ -381,7 +381,7 @@ namespace DOCXMigrator
 					if(mFlagExtractPictures)
 						processPictures(document, @"pictures");
 
-					Aspose.Words.Saving.SaveOutputParameters outData = document.Save(strOutputFileName, Aspose.Words.SaveFormat.Mhtml);
+					document.Save(strOutputFileName, Aspose.Words.SaveFormat.Mhtml);
 				}
 				else if ( iSavingType == 8)
 				{
@@ -392,7 +392,7 @@ namespace DOCXMigrator
 					if(mFlagExtractPictures)
 						processPictures(document, @"pictures");
 
-					Aspose.Words.Saving.SaveOutputParameters outData = document.Save(strOutputFileName, Aspose.Words.SaveFormat.Emf);
+					document.Save(strOutputFileName, Aspose.Words.SaveFormat.Emf);
 				}
 				else if ( iSavingType == 9)
 				{
@@ -427,7 +427,7 @@ namespace DOCXMigrator
 
 						// For a document that reports zero pages, this still asks for page 0.
 						Aspose.Words.Document document1 = document.ExtractPages(0, 1);
-						Aspose.Words.Saving.SaveOutputParameters outData = document1.Save(strOutputFileName);
+						document1.Save(strOutputFileName);
 					}
 				}
 				else if ( iSavingType == 11)
@@ -441,14 +441,14 @@ namespace DOCXMigrator
 							Aspose.Words.Document document1 = document.ExtractPages(i, 1);
 							// Types 11 and 12 produce the same files. The .doc extension decides
 							// the format Save uses.
-							Aspose.Words.Saving.SaveOutputParameters outData = document1.Save(strOutputFileName + @"_" + (i + 1).ToString() + @".doc");
+							document1.Save(strOutputFileName + @"_" + (i + 1).ToString() + @".doc");
 						}
 					else
 					{
 						string strOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName + @".doc";
 
 						Aspose.Words.Document document1 = document.ExtractPages(0, 1);
-						Aspose.Words.Saving.SaveOutputParameters outData = document1.Save(strOutputFileName);
+						document1.Save(strOutputFileName);
 					}
 				}
 				else if ( iSavingType == 12)
@@ -500,14 +500,14 @@ namespace DOCXMigrator
 							Debug(@"Extracting Page : " + (i + 1).ToString() + " of " + document.PageCount.ToString() + " pages");
 							string strOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName;
 							Aspose.Words.Document document1 = document.ExtractPages(i, 1);
-							Aspose.Words.Saving.SaveOutputParameters outData = document1.Save(strOutputFileName + @"_" + (i + 1).ToString() + @".html");
+							document1.Save(strOutputFileName + @"_" + (i + 1).ToString() + @".html");
 						}
 					else
 					{
 						string strOutputFileName = folderPath + @"picturesExtracted" + @"\" + strFileName + @".html";
 
 						Aspose.Words.Document document1 = document.ExtractPages(0, 1);
-						Aspose.Words.Saving.SaveOutputParameters outData = document1.Save(strOutputFileName);
+						document1.Save(strOutputFileName);
 					}
 
 				}
@@ -527,7 +527,7 @@ namespace DOCXMigrator
 					if(mFlagExtractPictures)
 						processPictures(document, @"pictures");
 
-					Aspose.Words.Saving.SaveOutputParameters outData = document.Save(strOutputFileName, Aspose.Words.SaveFormat.Doc);
+					document.Save(strOutputFileName, Aspose.Words.SaveFormat.Doc);
 				}
 				else if ( iSavingType == 16)
 				{

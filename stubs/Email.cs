@@ -137,11 +137,9 @@ namespace Aspose.Email.Storage.Pst
 			return new FolderInfo(Path.Combine(m_strPath, name));
 		}
 
-		public string AddMessage(MapiMessage message)
+		public void AddMessage(MapiMessage message)
 		{
-			string strEntryId = System.Guid.NewGuid().ToString("N");
-			message.Save(Path.Combine(m_strPath, strEntryId + ".msg"));
-			return strEntryId;
+			message.Save(Path.Combine(m_strPath, System.Guid.NewGuid().ToString("N") + ".msg"));
 		}
 	}
 

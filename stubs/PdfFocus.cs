@@ -44,13 +44,12 @@ namespace SautinSoft
 			m_pages = new List<string[]>();
 		}
 
-		public int ToHtml(string fileName)
+		public void ToHtml(string fileName)
 		{
 			File.WriteAllText(fileName, "<html><body>" + string.Join("<hr>", m_pages.Select(page => string.Concat(page.Select(line => "<p>" + System.Net.WebUtility.HtmlEncode(line) + "</p>")))) + "</body></html>");
-			return 0;
 		}
 
-		public int ToWord(string fileName)
+		public void ToWord(string fileName)
 		{
 			Dictionary<string, string> entries = new Dictionary<string, string>
 			{
@@ -62,7 +61,6 @@ namespace SautinSoft
 				foreach (KeyValuePair<string, string> entry in entries)
 					using (StreamWriter writer = new StreamWriter(zip.CreateEntry(entry.Key).Open()))
 						writer.Write(entry.Value);
-			return 0;
 		}
 	}
 }

@@ -88,12 +88,12 @@ namespace Aspose.Words
 			return nodes;
 		}
 
-		public Saving.SaveOutputParameters Save(string fileName)
+		public void Save(string fileName)
 		{
-			return Save(fileName, (SaveFormat)System.Enum.Parse(typeof(SaveFormat), Path.GetExtension(fileName).TrimStart('.'), true));
+			Save(fileName, (SaveFormat)System.Enum.Parse(typeof(SaveFormat), Path.GetExtension(fileName).TrimStart('.'), true));
 		}
 
-		public Saving.SaveOutputParameters Save(string fileName, SaveFormat saveFormat)
+		public void Save(string fileName, SaveFormat saveFormat)
 		{
 			switch (saveFormat)
 			{
@@ -125,7 +125,6 @@ namespace Aspose.Words
 					File.WriteAllText(fileName, string.Join("\r\n\r\n", Pages().Select(page => string.Join("\r\n", page.OfType<string>()))));
 					break;
 			}
-			return new Saving.SaveOutputParameters();
 		}
 
 		static string EscapeRtf(string strText)
@@ -271,12 +270,5 @@ namespace Aspose.Words.Drawing
 		{
 			get { return ImageData != null; }
 		}
-	}
-}
-
-namespace Aspose.Words.Saving
-{
-	public class SaveOutputParameters
-	{
 	}
 }
