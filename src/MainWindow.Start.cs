@@ -52,7 +52,7 @@ namespace DOCXMigrator
 		private void ConvertFolder(ref int num, Aspose.Email.Storage.Pst.FolderInfo folderInfo, string folderPath, string strFolder)
 		{
 			foreach (string strFile in System.IO.Directory.GetFiles(strFolder))
-				ReadFolderStructure(++num, m_savingType.SelectedIndex, folderInfo, folderPath, strFolder + @"\" + System.IO.Path.GetFileName(strFile), strFolder);
+				ConvertFile(++num, m_savingType.SelectedIndex, folderInfo, folderPath, strFolder + @"\" + System.IO.Path.GetFileName(strFile), strFolder);
 
 			foreach (string strSubFolder in System.IO.Directory.GetDirectories(strFolder))
 			{

@@ -19,7 +19,7 @@ namespace DOCXMigrator
 		/// exception ends work on this file and is logged. Output from steps before the failure
 		/// may stay on disk.
 		/// </summary>
-		public void ReadFolderStructure(int num, int iSavingType, Aspose.Email.Storage.Pst.FolderInfo folderInfo_Write, string folderPath, string strTreePath, string strCurrentFolder)
+		public void ConvertFile(int num, int iSavingType, Aspose.Email.Storage.Pst.FolderInfo folderInfo_Write, string folderPath, string strTreePath, string strCurrentFolder)
 		{
 			try
 			{
